@@ -61,7 +61,7 @@ namespace AlnoRa
 		{
 			string returnValue = null;
 			string result = "";
-    	var url = strURL;
+    	var url = strURL ?? "";
 
 			HttpWebRequest _HttpWebRequest = null;
 			try {
@@ -168,7 +168,7 @@ namespace AlnoRa
 		{
 			string result="";
 
-    	var url = strURL;
+    	var url = strURL ?? "";
 			try {
 
 				if ((url.Trim() == string.Empty)) {

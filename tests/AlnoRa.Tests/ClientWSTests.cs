@@ -75,6 +75,8 @@ public class ClientWSTests : IDisposable
 	{
 		Assert.Contains("O pedido não é um envelope SOAP com Body.", Erro(ws.ProcessaXML("<a/>", "Soma")));
 		string semUrl = "Método não encontrado ou URL não definida.";
+		Assert.Equal(semUrl, Erro(new ClientWS().ProcessaXML(Pedido, "Soma")));
+		Assert.Equal(semUrl, Erro(new ClientWS().SendMessage(Pedido, "Soma")));
 		ws.strURL = " ";
 		Assert.Equal(semUrl, Erro(ws.ProcessaXML(Pedido, "Soma")));
 		ws.strURL = UrlLivre();
