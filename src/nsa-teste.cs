@@ -97,6 +97,7 @@ namespace AlnoRa
 				Stream receiveStream = _HttpWebResponse.GetResponseStream();
 				StreamReader readStream = new StreamReader(receiveStream);
 				result = readStream.ReadToEnd();
+				_HttpWebResponse.Close();
 				Debug.Print(string.Format("[ClientWS.SendMessage] XML Out: {0} ", result));
 			} catch (WebException ex) {
 				string erro = "";
@@ -107,6 +108,7 @@ namespace AlnoRa
 					Stream stream = ex.Response.GetResponseStream();
 					StreamReader reader = new StreamReader(stream);
 					erro = reader.ReadToEnd();
+					ex.Response.Close();
 				} else {
 					erro = ex.Message;
 				}
@@ -192,6 +194,7 @@ namespace AlnoRa
 				Stream receiveStream = _HttpWebResponse.GetResponseStream();
 				StreamReader readStream = new StreamReader(receiveStream);
 				result = readStream.ReadToEnd();
+				_HttpWebResponse.Close();
 				Debug.Print(string.Format("[ClientWS.SendMessage] XML Out: {0} ", result));
 			} catch (Exception ex2) {
 				XmlDocument doc = new XmlDocument();
