@@ -61,7 +61,7 @@ namespace AlnoRa
 		{
 			string returnValue = null;
 			string result = "";
-    	var url = strURL ?? "";
+			string url = strURL ?? "";
 
 			HttpWebRequest _HttpWebRequest = null;
 			try {
@@ -93,7 +93,7 @@ namespace AlnoRa
 				writeStream.Write(buffer, 0, buffer.Length);
 				writeStream.Close();
 
-				HttpWebResponse _HttpWebResponse = (HttpWebResponse)_HttpWebRequest.GetResponse();;
+				HttpWebResponse _HttpWebResponse = (HttpWebResponse)_HttpWebRequest.GetResponse();
 				Stream receiveStream = _HttpWebResponse.GetResponseStream();
 				StreamReader readStream = new StreamReader(receiveStream);
 				result = readStream.ReadToEnd();
@@ -170,7 +170,7 @@ namespace AlnoRa
 		{
 			string result="";
 
-    	var url = strURL ?? "";
+			string url = strURL ?? "";
 			try {
 
 				if ((url.Trim() == string.Empty)) {
@@ -190,7 +190,7 @@ namespace AlnoRa
 				Stream writeStream = _HttpWebRequest.GetRequestStream();
 				writeStream.Write(buffer, 0, buffer.Length);
 				writeStream.Close();
-				HttpWebResponse _HttpWebResponse = (HttpWebResponse)_HttpWebRequest.GetResponse();;
+				HttpWebResponse _HttpWebResponse = (HttpWebResponse)_HttpWebRequest.GetResponse();
 				Stream receiveStream = _HttpWebResponse.GetResponseStream();
 				StreamReader readStream = new StreamReader(receiveStream);
 				result = readStream.ReadToEnd();
